@@ -1,0 +1,161 @@
+using VALSANEX.CheckIn.Api;
+using VALSANEX.CheckIn.Database;
+using VALSANEX.CheckIn.Managers;
+using VALSANEX.CheckIn.Models.Entities;
+using IO = System.IO;
+using Newtonsoft.Json;
+using Plugin.Settings;
+using Plugin.Settings.Abstractions;
+using Realms;
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+
+namespace VALSANEX.CheckIn
+{
+    public class AppSettings
+    {
+        private static ISettings LocalSettings =>
+            CrossSettings.Current;
+
+        public Settings.Api Api { get; set; }
+
+        public string AccessToken
+        {
+            get => LocalSettings.GetValueOrDefault(nameof(AccessToken), default(string));
+            set => LocalSettings.AddOrUpdateValue(nameof(AccessToken), value);
+        }
+
+        public Settings.Attendance Attendance { get; set; }
+
+        public string DeviceUID
+        {
+            get => LocalSettings.GetValueOrDefault(nameof(DeviceUID), default(string));
+            set => LocalSettings.AddOrUpdateValue(nameof(DeviceUID), value);
+        }
+
+        public string EmployeeUsername
+        {
+            get => LocalSettings.GetValueOrDefault(nameof(EmployeeUsername), default(string));
+            set => LocalSettings.AddOrUpdateValue(nameof(EmployeeUsername), value);
+        }
+
+        public string EmployeePassword
+        {
+            get => LocalSettings.GetValueOrDefault(nameof(EmployeePassword), default(string));
+            set => LocalSettings.AddOrUpdateValue(nameof(EmployeePassword), value);
+        }
+
+        public string EmployeeLanguage
+        {
+            get => LocalSettings.GetValueOrDefault(nameof(EmployeeLanguage), default(string));
+            set => LocalSettings.AddOrUpdateValue(nameof(EmployeeLanguage), value);
+        }
+
+        public async Task<JournalKind> CurrentJournalKindAsync(SessionManager manager)
+        {
+            var employee = await manager.EmployeeAsync(true);
+
+            var realm = Manager.Instance;
+            var user = realm.All<User>().FirstOrDefault(item => item.Code == employee.Code);
+
+            if (user == null)
+            {
+                user = new User
+                {
+                    Code = employee.Code,
+                    JournalKind = $"{JournalKind.CheckIn}",
+                };
+
+                realm.Write(() =>
+                {
+                    realm.Add(user);
+                });
+            }
+
+            Enum.TryParse(user.JournalKind, out JournalKind value);
+
+            return value;
+        }
+
+        public async Task CurrentJournalKindAsync(SessionManager manager, JournalKind value)
+        {
+            var employee = await manager.EmployeeAsync(true);
+
+            var realm = Manager.Instance;
+            var user = realm.All<User>().FirstOrDefault(item => item.Code == employee.Code);
+
+            if (user == null)
+            {
+                user = new User
+                {
+                    Code = employee.Code,
+                    JournalKind = $"{value}",
+                };
+
+                realm.Write(() =>
+                {
+                    realm.Add(user);
+                });
+            }
+            else
+            {
+                realm.Write(() =>
+                {
+                    user.JournalKind = $"{value}";
+                    user.UpdatedAt = DateTimeOffset.UtcNow;
+                });
+            }
+        }
+
+        public DateTimeOffset? LastEventAt
+        {
+            get
+            {
+                var value = LocalSettings.GetValueOrDefault(nameof(LastEventAt), default(string));
+                if (string.IsNullOrEmpty(value))
+                {
+                    return null;
+                }
+
+                try
+                {
+                    return DateTimeOffset.Parse(value);
+                }
+                catch
+                {
+                    return null;
+                }
+            }
+
+            set
+            {
+                var temp = value == null
+                    ? default
+                    : value.Value.ToString(Timezone.Format);
+
+                LocalSettings.AddOrUpdateValue(nameof(LastEventAt), temp);
+            }
+        }
+
+        public Settings.Sentry Sentry { get; set; }
+
+        public Settings.Timezone Timezone { get; set; }
+
+        public static AppSettings Build()
+        {
+            var typeInfo = typeof(AppSettings).GetTypeInfo();
+            var assemblyName = typeInfo.Assembly.GetName().Name;
+            var environment = "Release";
+
+            var resourceID = $"{assemblyName}.appSettings.{environment}.json";
+
+            using (var reader = new IO.StreamReader(typeInfo.Assembly.GetManifestResourceStream(resourceID)))
+            {
+                var value = reader.ReadToEnd();
+                return JsonConvert.DeserializeObject<AppSettings>(value);
+            }
+        }
+    }
+}
