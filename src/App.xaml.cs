@@ -18,6 +18,8 @@ namespace VALSANEX.CheckIn
         {
             InitializeComponent();
 
+            FlurlHttp.Configure(flurl => flurl.HttpClientFactory = new UntrustedCertClientFactory());
+
             AppSettings settings = AppSettings.Build();
             // Settings are registered before anything below resolves services from the container.
             DependencyContainer.Initialize<AppSettings>(settings);

@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using Realms;
+using User = VALSANEX.CheckIn.Database.User;
 using System;
 using System.Linq;
 using System.Reflection;
@@ -51,6 +52,21 @@ namespace VALSANEX.CheckIn
         {
             get => LocalSettings.GetValueOrDefault(nameof(EmployeeLanguage), default(string));
             set => LocalSettings.AddOrUpdateValue(nameof(EmployeeLanguage), value);
+        }
+
+        /// <summary>
+        /// The server chosen in the server configuration; while empty, the configured one is used.
+        /// </summary>
+        public string ServerIP
+        {
+            get => LocalSettings.GetValueOrDefault(nameof(ServerIP), default(string));
+            set => LocalSettings.AddOrUpdateValue(nameof(ServerIP), value);
+        }
+
+        public string ServerPort
+        {
+            get => LocalSettings.GetValueOrDefault(nameof(ServerPort), default(string));
+            set => LocalSettings.AddOrUpdateValue(nameof(ServerPort), value);
         }
 
         public async Task<JournalKind> CurrentJournalKindAsync(SessionManager manager)

@@ -140,6 +140,8 @@ namespace VALSANEX.CheckIn.ViewModels
             {
                 InProgress = true;
                 await Task.Delay(400);
+                Pending.ResetWith(Items(AbsenceStatus.Pending));
+                Completed.ResetWith(Items(CurrentAbsenceStatus));
             }
             catch (Exception)
             {
@@ -156,6 +158,7 @@ namespace VALSANEX.CheckIn.ViewModels
             {
                 InProgress = true;
                 await Task.Delay(400);
+                Completed.ResetWith(Items(CurrentAbsenceStatus));
             }
             catch (Exception)
             {

@@ -96,6 +96,11 @@ namespace VALSANEX.CheckIn.ViewModels
                 new MenuItem {Icon = "\uF015", IsSelected = true, Title = Manager.Get("Menu.Home"), Command = new Command(async () => { await NavigationService.PresentDetailAsync<JournalsViewModel>();})},
                 new MenuItem {Icon = "\uF2BB", Title = Manager.Get("Menu.Profile"), Command = new Command(async () => { await NavigationService.PresentDetailAsync<ProfileViewModel>();})},
                 new MenuItem {Icon = "\uF5A0", Title = Manager.Get("Menu.Geofences"), Command = new Command(async () => { await NavigationService.PresentDetailAsync<GeofencesViewModel>();})},
+                new MenuItem {Icon = "\uF274", Title = Manager.Get("Menu.Absences"), Command = new Command(async () => { await NavigationService.PresentDetailAsync<AbsencesViewModel>();})},
+                new MenuItem {Icon = "\uF133", Title = Manager.Get("Menu.Calendar"), Command = new Command(async () => { await NavigationService.PresentDetailAsync<CalendarViewModel>();})},
+                new MenuItem {Icon = "\uF0C0", Title = Manager.Get("Menu.Contacts"), Command = new Command(async () => { await NavigationService.PresentDetailAsync<ContactsViewModel>();})},
+                new MenuItem {Icon = "\uF0AE", Title = Manager.Get("Menu.Management"), Command = new Command(async () => { await NavigationService.PresentDetailAsync<ManagementViewModel>();})},
+                new MenuItem {Icon = "\uF080", Title = Manager.Get("Menu.Reports"), Command = new Command(async () => { await NavigationService.PresentDetailAsync<ReportsViewModel>();})},
                 new MenuItem {Icon = "\uF057", Title = Manager.Get("Menu.SignOut"), Command = new Command(async () => {
                     InProgress = true;
                     try
@@ -131,8 +136,8 @@ namespace VALSANEX.CheckIn.ViewModels
 
             try
             {
-                // useCache: true lets a cached employee be used for the menu name.
-                Employee employee = await SessionManager.EmployeeAsync(useCache: true);
+                // A cached employee is used for the menu name; an expired session is renewed once.
+                Models.Entities.Employee employee = await SessionManager.EmployeeAsync(retryOperation: true);
                 Username = employee.Name;
             }
 

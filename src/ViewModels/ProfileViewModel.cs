@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using VALSANEX.CheckIn.Errors;
 using VALSANEX.CheckIn.Localization;
 using VALSANEX.CheckIn.Managers;
-using VALSANEX.CheckIn.Models.Dto;
 using VALSANEX.CheckIn.Models.Entities;
 using VALSANEX.CheckIn.Services;
 

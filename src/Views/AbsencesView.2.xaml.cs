@@ -6,15 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace VALSANEX.CheckIn.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AbsencesView : ContentPage
     {
-        public AbsencesView()
-        {
-            InitializeComponent();
-
-        }
-
         /// <summary>
         /// Builds the row cell in code; the factory lambda runs once per realised cell, so every
         /// view, binding and trigger below is created fresh for each row.

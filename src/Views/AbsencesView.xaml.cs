@@ -10,9 +10,22 @@ namespace VALSANEX.CheckIn.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AbsencesView : ContentPage
     {
+        private ContentPage rootView;
+
         public AbsencesView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Loads the history rows: each one is the cell that CreateAbsenceTemplate builds.
+        /// </summary>
+        private class u
+        {
+            public AbsencesView root;
+            public object[] parentValues;
+
+            public object LoadDataTemplate() => root.CreateAbsenceTemplate().CreateContent();
         }
 
         private void InitializeComponent()
@@ -101,7 +114,7 @@ namespace VALSANEX.CheckIn.Views
             fieldsGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             fieldsGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
-            var absenceTypeField = CreateField("AbsenceType", "AbsenceType.Name", "AbsenceTypeCommand", LayoutOptions.Fill);
+            var absenceTypeField = CreateField("AbsenceType", "AbsenceType.Text", "AbsenceTypeCommand", LayoutOptions.Fill);
             Grid.SetRow(absenceTypeField, 0);
             fieldsGrid.Children.Add(absenceTypeField);
 
@@ -113,14 +126,16 @@ namespace VALSANEX.CheckIn.Views
             Grid.SetRow(endAtField, 2);
             fieldsGrid.Children.Add(endAtField);
 
+            var reasonEditor = new Editor
+            {
+                AutoSize = EditorAutoSizeOption.TextChanges,
+                Placeholder = Translate("Reason")
+            };
+            reasonEditor.SetBinding(Editor.TextProperty, "Reason");
             var reasonView = new ContentView
             {
                 Padding = new Thickness(15),
-                Content = new Editor
-                {
-                    AutoSize = EditorAutoSizeOption.TextChanges,
-                    Placeholder = Translate("Reason")
-                }
+                Content = reasonEditor
             };
             Grid.SetRow(reasonView, 3);
             fieldsGrid.Children.Add(reasonView);
@@ -193,7 +208,7 @@ namespace VALSANEX.CheckIn.Views
             Content = mainGrid;
         }
 
-        private static TouchableOpacity CreateTab(string textKey, string tabIndex)
+        private TouchableOpacity CreateTab(string textKey, string tabIndex)
         {
             var label = new Label
             {
@@ -224,7 +239,7 @@ namespace VALSANEX.CheckIn.Views
             return tab;
         }
 
-        private static TouchableOpacity CreateField(string titleKey, string valuePath, string commandPath, LayoutOptions iconVerticalOptions)
+        private TouchableOpacity CreateField(string titleKey, string valuePath, string commandPath, LayoutOptions iconVerticalOptions)
         {
             var titleLabel = new Label
             {
@@ -266,13 +281,6 @@ namespace VALSANEX.CheckIn.Views
             // Passing null as the service provider works only as long as TranslateExtension
             // ignores it; the result is cast straight to string.
             return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
-        }
-
-        private static Color GetColor(string key)
-        {
-            // Throws if the resource key is missing or is not a Color, so every key used here must
-            // exist in the application resources.
-            return (Color)Application.Current.Resources[key];
         }
     }
 }

@@ -168,16 +168,5 @@ namespace VALSANEX.CheckIn.Views
 
             return new ViewCell { View = grid };
         }
-
-        /// <summary>
-        /// A key on this page overrides one in the application resources. If neither holds the key,
-        /// the indexer throws, and a value that is not a Color fails the cast.
-        /// </summary>
-        private Color GetResourceColor(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return (Color)value;
-            return (Color)Application.Current.Resources[key];
-        }
     }
 }

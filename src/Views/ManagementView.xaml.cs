@@ -14,6 +14,8 @@ namespace VALSANEX.CheckIn.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ManagementView : ContentPage
     {
+        private ContentPage rootView;
+
 		public ManagementView()
         {
             InitializeComponent();
@@ -225,6 +227,26 @@ namespace VALSANEX.CheckIn.Views
             };
             trigger.Setters.Add(new Setter { Property = property, Value = setterValue });
             return trigger;
+        }
+
+        /// <summary>
+        /// Loads a pending row: the request cell, with its approve and reject actions.
+        /// </summary>
+        private class PendingTemplate
+        {
+            public ManagementView root;
+
+            public object LoadDataTemplate() => root.CreateRequestCell();
+        }
+
+        /// <summary>
+        /// Loads a completed row: the permission cell, which only shows the status.
+        /// </summary>
+        private class CompletedTemplate
+        {
+            public ManagementView root;
+
+            public object LoadDataTemplate() => root.CreatePermissionCell();
         }
 
         private static string Translate(string text)

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 
 namespace VALSANEX.CheckIn.ViewModels.Popups
 {
-    public class ForgotPasswordViewModel : BaseViewModel
+    public partial class ForgotPasswordViewModel : BaseViewModel
     {
         public ICommand CancelCommand { get; set; }
         public ICommand SaveCommand { get; set; }
@@ -17,8 +17,11 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
             set { SetProperty(ref this.email, value); }
         }
 
-        public ForgotPasswordViewModel(INavigationService navigationService, AppSettings appSettings, Managers.SessionManager sessionManager) : base(navigationService, appSettings, sessionManager)
+        private Api.Employees ApiEmployees { get; }
+
+        public ForgotPasswordViewModel(INavigationService navigationService, AppSettings appSettings, Managers.SessionManager sessionManager, Api.Employees apiEmployees) : base(navigationService, appSettings, sessionManager)
         {
+            ApiEmployees = apiEmployees;
         }
 
         public override void Initialize()
@@ -26,11 +29,12 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
             // Closes the popup without using Email.
             this.CancelCommand = new Command(async () => await this.NavigationService.PopPopupAsync());
 
-            // Shows a confirmation naming the entered email, then closes the popup.
+            // Sends the reset request, shows a confirmation naming the entered email, then closes the popup.
             this.SaveCommand = new Command(async () =>
             {
                 try
                 {
+                    await this.ApiEmployees.ForgotPasswordAsync(this.Email);
                     // A null Email concatenates as empty text, so the alert still appears.
                     await this.MainPage.DisplayAlert("Forgot password", "Code Sent to " + this.Email, "Accept");
                     await this.NavigationService.PopPopupAsync();

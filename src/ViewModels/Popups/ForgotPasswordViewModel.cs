@@ -1,15 +1,12 @@
 using System;
 using System.Threading.Tasks;
-using VALSANEX.CheckIn.ViewModels.Base;
 using Xamarin.Essentials;
 
 namespace VALSANEX.CheckIn.ViewModels.Popups
 {
-    public class ForgotPasswordViewModel: BaseViewModel
+    public partial class ForgotPasswordViewModel: BaseViewModel
     {
     public Action OnFinished { get; set; }
-
-    public string Email { get; set; } = string.Empty;
 
     public string DateTimeNow { get; set; }
 

@@ -209,11 +209,13 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
                     {
                         case JournalKind.CheckIn:
                             await JournalsManager.CheckInAsync(model, AlbumPath, mediaFileStream);
+                            await AppSettings.CurrentJournalKindAsync(SessionManager, JournalKind.CheckOut);
                             kindText = Manager.Get("JournalKind.CheckIn");
                             break;
 
                         case JournalKind.CheckOut:
                             await JournalsManager.CheckOutAsync(model, AlbumPath, mediaFileStream);
+                            await AppSettings.CurrentJournalKindAsync(SessionManager, JournalKind.CheckIn);
                             kindText = Manager.Get("JournalKind.CheckOut");
                             break;
                     }

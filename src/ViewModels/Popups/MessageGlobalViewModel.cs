@@ -1,6 +1,8 @@
 using System;
 using System.Windows.Input;
+using VALSANEX.CheckIn.Factories;
 using VALSANEX.CheckIn.Managers;
+using VALSANEX.CheckIn.Models.Entities;
 using VALSANEX.CheckIn.Services;
 using Xamarin.Forms;
 
@@ -38,13 +40,17 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
             set => this.SetProperty(ref this.topic, value);
         }
 
+        private Api.Employees ApiEmployees { get; }
+
         public MessageGlobalViewModel(
             INavigationService navigationService,
             AppSettings appSettings,
-            SessionManager sessionManager
+            SessionManager sessionManager,
+            Api.Employees apiEmployees
         )
             : base(navigationService, appSettings, sessionManager)
         {
+            this.ApiEmployees = apiEmployees;
         }
 
         public override void Initialize()
@@ -68,6 +74,8 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
                         Topic,
                         Content
                     };
+                    // With no receiver the message goes to all users.
+                    await this.ApiEmployees.SendMessageAsync(message.Build<Message>());
                     await this.MainPage.DisplayAlert("Success", "Message sent!", "OK");
                     await this.NavigationService.PopPopupAsync();
                     // The return still runs the finally block, so InProgress is cleared on success
@@ -92,6 +100,7 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
             try
             {
                 this.InProgress = true;
+                this.Sender = (await this.SessionManager.EmployeeAsync(true)).Name;
             }
             catch (Exception)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using VALSANEX.CheckIn.Factories;
 using VALSANEX.CheckIn.Managers;
 using VALSANEX.CheckIn.Models.Entities;
 using VALSANEX.CheckIn.Services;
@@ -47,13 +48,17 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
             set => this.SetProperty(ref this.topic, value);
         }
 
+        private Api.Employees ApiEmployees { get; }
+
         public MessageViewModel(
             INavigationService navigationService,
             AppSettings appSettings,
-            SessionManager sessionManager
+            SessionManager sessionManager,
+            Api.Employees apiEmployees
         )
             : base(navigationService, appSettings, sessionManager)
         {
+            this.ApiEmployees = apiEmployees;
         }
 
         public override void Initialize()
@@ -77,6 +82,7 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
                         Topic,
                         Content
                     };
+                    await this.ApiEmployees.SendMessageAsync(message.Build<Message>());
                     await this.MainPage.DisplayAlert("Success", "Message sent!", "OK");
                     await this.NavigationService.PopPopupAsync();
                     return;
@@ -104,9 +110,14 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
                     throw new InvalidCastException(nameof(MessageViewModel));
                 }
 
+                var user = (User)data;
+                this.Receiver = user.FullName;
+                this.ReceiverId = int.Parse(user.Id);
+
                 // Awaited while InProgress is still true, so the busy state shows during the
                 // fetch. Any exception it raises is swallowed like the type check above.
                 var data_ = await this.SessionManager.EmployeeAsync(true);
+                this.Sender = data_.Name;
             }
             catch (Exception)
             {

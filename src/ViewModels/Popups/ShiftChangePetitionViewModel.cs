@@ -29,12 +29,16 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
       set => this.SetProperty(ref this.topic, value);
     }
 
+    private Api.Employees ApiEmployees { get; }
+
     public ShiftChangePetitionViewModel(
         INavigationService navigationService,
-        AppSettings appSettings
+        AppSettings appSettings,
+        Api.Employees apiEmployees
     )
         : base(navigationService, appSettings)
     {
+      this.ApiEmployees = apiEmployees;
     }
 
     public override void Initialize()
@@ -50,6 +54,7 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
           // The busy flag goes up before the alert is awaited. The finally block lowers it after
           // the return or after a swallowed exception.
           this.InProgress = true;
+          await this.ApiEmployees.ShiftChangePetitionAsync(this.Topic, this.Reason);
           await this.MainPage.DisplayAlert("Success", "Petition sent!", "OK");
           await this.NavigationService.PopPopupAsync();
           return;

@@ -1,9 +1,6 @@
 using Acr.UserDialogs;
 using Autofac;
 using VALSANEX.CheckIn.Controls;
-using VALSANEX.CheckIn.Extensions;
-using VALSANEX.CheckIn.Helpers;
-using VALSANEX.CheckIn.Services.Settings;
 using VALSANEX.CheckIn.ViewModels.Popups;
 using Microsoft.Extensions.Caching.Memory;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,5 @@
 using VALSANEX.CheckIn.Behaviors;
 using VALSANEX.CheckIn.Controls;
-using VALSANEX.CheckIn.Services.Contracts;
 using VALSANEX.CheckIn.ViewModels.Popups;
 using Xamarin.Forms;
 

@@ -1,0 +1,7 @@
+// Stand-in for the Rg.Plugins.Popup library (no registry here serves it): only the members the app calls.
+namespace Rg.Plugins.Popup.Contracts
+{
+    public interface IPopupAnimation
+    {
+    }
+}

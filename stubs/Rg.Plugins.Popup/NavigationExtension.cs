@@ -1,0 +1,21 @@
+// Stand-in for the Rg.Plugins.Popup library (no registry here serves it): only the members the app calls.
+using System.Threading.Tasks;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+
+namespace Rg.Plugins.Popup.Extensions
+{
+    public static class NavigationExtension
+    {
+        public static Task PushPopupAsync(this INavigation sender, PopupPage page, bool animate = true)
+        {
+            return PopupNavigation.Instance.PushAsync(page, animate);
+        }
+
+        public static Task RemovePopupPageAsync(this INavigation sender, PopupPage page, bool animate = true)
+        {
+            return PopupNavigation.Instance.RemovePageAsync(page, animate);
+        }
+    }
+}

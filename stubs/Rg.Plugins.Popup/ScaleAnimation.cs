@@ -1,0 +1,29 @@
+// Stand-in for the Rg.Plugins.Popup library (no registry here serves it): only the members the app calls.
+using Rg.Plugins.Popup.Contracts;
+using Rg.Plugins.Popup.Enums;
+using Xamarin.Forms;
+
+namespace Rg.Plugins.Popup.Animations
+{
+    // Holds the settings the XAML gives; nothing is animated.
+    public class ScaleAnimation : IPopupAnimation
+    {
+        public MoveAnimationOptions PositionIn { get; set; }
+
+        public MoveAnimationOptions PositionOut { get; set; }
+
+        public double ScaleIn { get; set; }
+
+        public double ScaleOut { get; set; }
+
+        public uint DurationIn { get; set; }
+
+        public uint DurationOut { get; set; }
+
+        public Easing EasingIn { get; set; }
+
+        public Easing EasingOut { get; set; }
+
+        public bool HasBackgroundAnimation { get; set; }
+    }
+}
