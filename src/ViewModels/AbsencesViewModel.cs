@@ -118,7 +118,7 @@ namespace VALSANEX.CheckIn.ViewModels
         /// </summary>
         private async Task<DateTime> DateAsync(string titleKey, DateTime current)
         {
-            var text = await MainPage.DisplayPromptAsync(Manager.Get(titleKey), Manager.Get("Absences.DateFormat"),
+            var text = await MainPage.DisplayPromptAsync(Manager.Get(titleKey), Manager.Get("Absence.DateFormat"),
                 Manager.Get("Accept"), Manager.Get("Cancel"), initialValue: current.ToString("yyyy-MM-dd"));
 
             return DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var value)
@@ -130,7 +130,7 @@ namespace VALSANEX.CheckIn.ViewModels
         {
             if (AbsenceType == null || string.IsNullOrWhiteSpace(Reason))
             {
-                await MainPage.DisplayAlert(Manager.Get("Alert"), Manager.Get("Absences.Missing"), Manager.Get("Accept"));
+                await MainPage.DisplayAlert(Manager.Get("Alert"), Manager.Get("Absence.Missing"), Manager.Get("Accept"));
                 return;
             }
 
@@ -149,7 +149,7 @@ namespace VALSANEX.CheckIn.ViewModels
                 AbsenceType = null;
                 Reason = null;
 
-                await MainPage.DisplayAlert(Manager.Get("Alert"), Manager.Get("Absences.Sent"), Manager.Get("Accept"));
+                await MainPage.DisplayAlert(Manager.Get("Alert"), Manager.Get("Absence.Sent"), Manager.Get("Accept"));
             }
             catch (Exception ex)
             {

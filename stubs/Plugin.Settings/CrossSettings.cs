@@ -27,7 +27,7 @@ namespace Plugin.Settings
                 {
                     return defaultValue;
                 }
-                return token.Type == JTokenType.String ? (string)token : token.ToString(Formatting.None);
+                return (string)token;
             }
         }
 
@@ -83,7 +83,10 @@ namespace Plugin.Settings
                 return new JObject();
             }
             var text = File.ReadAllText(path);
-            return string.IsNullOrWhiteSpace(text) ? new JObject() : JObject.Parse(text);
+            // Values stay the strings they were saved as (no date parsing).
+            return string.IsNullOrWhiteSpace(text)
+                ? new JObject()
+                : JObject.Load(new JsonTextReader(new StringReader(text)) { DateParseHandling = DateParseHandling.None });
         }
 
         private static void Save(string path, JObject settings)
