@@ -84,6 +84,13 @@ namespace Host
             loop.Invoke(() =>
             {
                 SetUpPlatform();
+
+                // A new phone shows no popup left open by the app before it.
+                foreach (var popup in PopupNavigation.Instance.PopupStack.ToList())
+                {
+                    PopupNavigation.Instance.RemovePageAsync(popup);
+                }
+
                 phone.App = new VALSANEX.CheckIn.App();
                 phone.App.SendStart();
                 return true;
@@ -113,12 +120,15 @@ namespace Host
             UserDialogs.LoadingChanged += text => current?.OnLoading(text);
         }
 
-        /// <summary>Waits until the UI loop is idle for the settle time (at most a minute).</summary>
+        /// <summary>
+        /// Waits until the UI loop is idle for the settle time, at most five seconds: a screen that
+        /// changes every second (a countdown) is shown as it is then.
+        /// </summary>
         public void Settle()
         {
-            if (!loop.WaitSettled(TimeSpan.FromMilliseconds(SettleMilliseconds), TimeSpan.FromMinutes(1)))
+            if (!loop.WaitSettled(TimeSpan.FromMilliseconds(SettleMilliseconds), TimeSpan.FromSeconds(5)))
             {
-                Print("(still busy after a minute)");
+                Print("(still changing)");
             }
         }
 
