@@ -110,6 +110,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AServerThatDoesNotAnswerGivesTheInternalErrorAlert()
+        {
+            using (var phone = Start(null, "Configuración del servidor"))
+            {
+                Tap(phone, "Configuración del servidor");
+                Type(phone, "entry: 5187", "5999");
+                Tap(phone, "Guardar");
+                Type(phone, "(Correo)", "ana@example.com");
+                Type(phone, "(Contraseña)", "secret1");
+                Tap(phone, "Entrar");
+                UntilAlert(phone, "Algo salió mal. Inténtalo de nuevo.");
+                Until(phone, "== SignInview");
+            }
+        }
+
+        [Fact]
         public void TheMenuShowsTheEmployeeAndVersionAndOpensEachScreen()
         {
             using (var phone = SignedIn())

@@ -169,7 +169,7 @@ namespace VALSANEX.CheckIn.Managers
 
             var error = Localization.Manager.Get("InternalError");
 
-            switch (ex.Call.HttpStatus.Value)
+            switch (ex.Call.HttpStatus)
             {
                 case System.Net.HttpStatusCode.BadRequest:
                     error = Localization.Manager.Get("BadRequest");

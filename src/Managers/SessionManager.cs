@@ -56,7 +56,7 @@ namespace VALSANEX.CheckIn.Managers
             {
                 LoggerManager.CaptureException(ex);
 
-                switch (ex.Call.HttpStatus.Value)
+                switch (ex.Call.HttpStatus)
                 {
                     case System.Net.HttpStatusCode.Unauthorized:
                         if (retryOperation)
@@ -148,7 +148,7 @@ namespace VALSANEX.CheckIn.Managers
 
                 var error = Localization.Manager.Get("InternalError");
 
-                switch (ex.Call.HttpStatus.Value)
+                switch (ex.Call.HttpStatus)
                 {
                     case System.Net.HttpStatusCode.Unauthorized:
                         var response1 = await ex.GetResponseJsonAsync<Api.Operations.Response>();
