@@ -48,11 +48,6 @@ namespace Host
             get { lock (alerts) { return alerts.ToArray(); } }
         }
 
-        public string LastAlert
-        {
-            get { lock (alerts) { return alerts.LastOrDefault(); } }
-        }
-
         /// <summary>Starts the app (again, as after a restart, if one runs) on its own UI loop and waits until it settles.</summary>
         public static Phone Start(string dataFolder = null, TextWriter output = null)
         {

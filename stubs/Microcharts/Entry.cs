@@ -1,18 +1,8 @@
-// Stand-in for the Microcharts library (no registry here serves it): only the members the app uses.
+// Stand-in for the Microcharts library (no registry here serves it): the app names the type, calls nothing on it.
 namespace Microcharts
 {
-    // One value of a chart, with its labels.
+    // One value of a chart.
     public class Entry
     {
-        public Entry(float value)
-        {
-            Value = value;
-        }
-
-        public float Value { get; }
-
-        public string Label { get; set; }
-
-        public string ValueLabel { get; set; }
     }
 }

@@ -17,12 +17,12 @@ namespace Plugin.Settings
     {
         private static readonly object Sync = new object();
 
-        public string GetValueOrDefault(string key, string defaultValue, string fileName = null)
+        public string GetValueOrDefault(string key, string defaultValue)
         {
             CheckKey(key);
             lock (Sync)
             {
-                var token = Load(PathOf(fileName))[key];
+                var token = Load(PathOf())[key];
                 if (token == null || token.Type == JTokenType.Null)
                 {
                     return defaultValue;
@@ -31,12 +31,12 @@ namespace Plugin.Settings
             }
         }
 
-        public bool AddOrUpdateValue(string key, string value, string fileName = null)
+        public bool AddOrUpdateValue(string key, string value)
         {
             CheckKey(key);
             lock (Sync)
             {
-                var path = PathOf(fileName);
+                var path = PathOf();
                 var settings = Load(path);
                 if (value == null)
                 {
@@ -59,10 +59,9 @@ namespace Plugin.Settings
             }
         }
 
-        private static string PathOf(string fileName)
+        private static string PathOf()
         {
-            var name = string.IsNullOrEmpty(fileName) ? "settings" : fileName;
-            return Path.Combine(DataFolder(), name + ".json");
+            return Path.Combine(DataFolder(), "settings.json");
         }
 
         private static string DataFolder()

@@ -4,9 +4,9 @@ namespace Plugin.Settings.Abstractions
 {
     public interface ISettings
     {
-        string GetValueOrDefault(string key, string defaultValue, string fileName = null);
+        string GetValueOrDefault(string key, string defaultValue);
 
         // A null value removes the key.
-        bool AddOrUpdateValue(string key, string value, string fileName = null);
+        bool AddOrUpdateValue(string key, string value);
     }
 }

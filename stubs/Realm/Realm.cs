@@ -47,9 +47,9 @@ namespace Realms
             store.Write(action);
         }
 
-        public T Add<T>(T obj, bool update = false) where T : RealmObject
+        public T Add<T>(T obj) where T : RealmObject
         {
-            return (T)store.Add(obj, update);
+            return (T)store.Add(obj);
         }
 
         public void RemoveRange<T>(IQueryable<T> range) where T : RealmObject

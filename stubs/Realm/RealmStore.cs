@@ -72,7 +72,7 @@ namespace Realms
             }
         }
 
-        public object Add(RealmObject obj, bool update)
+        public object Add(RealmObject obj)
         {
             if (obj == null)
             {
@@ -94,16 +94,8 @@ namespace Realms
                     var existing = table.Cast<object>().FirstOrDefault(item => Equals(key.GetValue(item), value));
                     if (existing != null)
                     {
-                        if (!update)
-                        {
-                            throw new InvalidOperationException(
-                                "A " + type.Name + " with primary key '" + value + "' is already stored.");
-                        }
-                        foreach (var property in StoredProperties(type))
-                        {
-                            property.SetValue(existing, property.GetValue(obj));
-                        }
-                        return existing;
+                        throw new InvalidOperationException(
+                            "A " + type.Name + " with primary key '" + value + "' is already stored.");
                     }
                 }
                 table.Add(obj);
@@ -175,13 +167,6 @@ namespace Realms
         private string PathOf(Type type)
         {
             return Path.Combine(folder, type.FullName + ".json");
-        }
-
-        private static IEnumerable<PropertyInfo> StoredProperties(Type type)
-        {
-            return type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                .Where(p => p.GetMethod != null && p.GetMethod.IsPublic && p.SetMethod != null && p.SetMethod.IsPublic
-                    && p.GetIndexParameters().Length == 0);
         }
 
         // Saves public properties that can be both read and written, nothing else.

@@ -1,5 +1,5 @@
 // Stand-in for the Rg.Plugins.Popup library (no registry here serves it): only the members the app calls.
-// Keeps the stack of open popups in memory and tells listeners (the phone stand-in) when it changes.
+// Keeps the stack of open popups in memory for the phone stand-in to show.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -10,8 +10,6 @@ namespace Rg.Plugins.Popup.Services
 {
     public interface IPopupNavigation
     {
-        event EventHandler Changed;
-
         IReadOnlyList<PopupPage> PopupStack { get; }
 
         Task PushAsync(PopupPage page, bool animate = true);
@@ -27,8 +25,6 @@ namespace Rg.Plugins.Popup.Services
         {
             private readonly object sync = new object();
             private readonly List<PopupPage> pages = new List<PopupPage>();
-
-            public event EventHandler Changed;
 
             public IReadOnlyList<PopupPage> PopupStack
             {
@@ -57,7 +53,6 @@ namespace Rg.Plugins.Popup.Services
                 }
                 // Like a pushed page, the popup gets a parent so alerts and resources reach it.
                 page.Parent = Application.Current;
-                Changed?.Invoke(this, EventArgs.Empty);
                 return Task.CompletedTask;
             }
 
@@ -75,7 +70,6 @@ namespace Rg.Plugins.Popup.Services
                 if (removed)
                 {
                     page.Parent = null;
-                    Changed?.Invoke(this, EventArgs.Empty);
                 }
                 return Task.CompletedTask;
             }

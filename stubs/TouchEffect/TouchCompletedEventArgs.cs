@@ -1,13 +1,7 @@
-// Stand-in for the TouchEffect library (no registry here serves it): only the members the app uses.
+// Stand-in for the TouchEffect library (no registry here serves it): the app names the type, reads nothing from it.
 namespace TouchEffect.EventArgs
 {
     public class TouchCompletedEventArgs : System.EventArgs
     {
-        public TouchCompletedEventArgs(object parameter)
-        {
-            Parameter = parameter;
-        }
-
-        public object Parameter { get; }
     }
 }
