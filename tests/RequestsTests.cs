@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Host;
 using Xunit;
 using static Tests.Phones;
@@ -112,22 +113,39 @@ namespace Tests
         }
 
         [Fact]
-        public void ManagementApprovesAPendingRequestAfterConfirmingAndShowsTheCompletedTabs()
+        public void ManagementApprovesARequestedAbsenceOnTheServerAndTheHistoryShowsItApproved()
         {
-            using (var phone = Screen("Gestión", "Aprobar"))
+            var reason = "Dentist " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var phone = Screen("Ausencias", "== AbsencesView"))
             {
-                var pending = Until(phone, "Aprobar").Split('\n').Count(line => line.Contains("Aprobar"));
-                Tap(phone, "Aprobar");
+                Tap(phone, "Tipo de ausencia");
+                Tap(phone, "Personal Time");
+                Until(phone, "Tipo de ausencia Personal Time");
+                Type(phone, "(Motivo)", reason);
+                Tap(phone, "Enviar");
+                UntilAlert(phone, "Solicitud de ausencia enviada.");
+                phone.Run("answer ok");
+
+                phone.Run("menu");
+                Tap(phone, "Gestión");
+                var lines = Until(phone, reason).Split('\n');
+                var approve = lines.Skip(Array.FindIndex(lines, line => line.Contains(reason))).First(line => line.Contains("Aprobar"));
+                phone.Run("tap " + Regex.Match(approve, @"\[(\d+)\]").Groups[1].Value);
                 UntilAlert(phone, "Do you want to approve this absence request?");
                 phone.Run("answer yes");
                 UntilAlert(phone, "Absence approved!");
                 phone.Run("answer ok");
-                Assert.Equal(pending - 1, phone.Screen().Split('\n').Count(line => line.Contains("Aprobar")));
+                Assert.DoesNotContain(reason, phone.Screen());
+                Assert.True(server.Saw("PATCH /api/v1/absences/", "Approved"));
 
                 Tap(phone, "Completadas");
-                Until(phone, "Approved");
-                Tap(phone, "tap: Rechazadas");
-                Until(phone, "Rejected");
+                Tap(phone, "tap: Aprobadas");
+                Assert.Matches(reason + "\nApproved", Until(phone, reason));
+
+                phone.Run("menu");
+                Tap(phone, "Ausencias");
+                Tap(phone, "Historial");
+                Assert.Matches(reason + "\nApproved", Until(phone, reason));
             }
         }
 

@@ -34,6 +34,15 @@ namespace VALSANEX.CheckIn.Api
         public Task CreateAbsenceAsync(Absence absence) =>
             Request("absences").PostJsonAsync(absence);
 
+        /// <summary>
+        /// The absence requests of every employee that have the status.
+        /// </summary>
+        public Task<List<Absence>> AbsenceRequestsAsync(AbsenceStatus status) =>
+            Request("absences", "requests").SetQueryParam("status", status.ToString()).GetJsonAsync<List<Absence>>();
+
+        public Task SetAbsenceStatusAsync(int id, AbsenceStatus status) =>
+            Request("absences", id.ToString()).PatchJsonAsync(new { status = status.ToString() });
+
         public Task<List<User>> UsersAsync(string query) =>
             Request("users").SetQueryParam("query", query ?? string.Empty).GetJsonAsync<List<User>>();
 

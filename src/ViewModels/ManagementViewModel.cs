@@ -12,6 +12,8 @@ namespace VALSANEX.CheckIn.ViewModels
 {
     public class ManagementViewModel : BaseViewModel
     {
+        private Api.Employees ApiEmployees { get; }
+
         private int tabSelected;
         private int tabCompletedSelected;
 
@@ -50,8 +52,9 @@ namespace VALSANEX.CheckIn.ViewModels
 
         public ObservableList<Absence> Completed { get; set; } = new ObservableList<Absence>();
 
-        public ManagementViewModel(INavigationService navigationService, AppSettings appSettings, SessionManager sessionManager) : base(navigationService, appSettings, sessionManager)
+        public ManagementViewModel(INavigationService navigationService, AppSettings appSettings, SessionManager sessionManager, Api.Employees apiEmployees) : base(navigationService, appSettings, sessionManager)
         {
+            ApiEmployees = apiEmployees;
         }
 
         public override void Initialize()
@@ -70,9 +73,9 @@ namespace VALSANEX.CheckIn.ViewModels
 
                     if (confirmed)
                     {
-                        // The delay runs before removal, so the row stays visible while InProgress
-                        // is true and then disappears.
-                        await Task.Delay(400);
+                        // The server's answer comes before removal, so the row stays visible while
+                        // InProgress is true and then disappears.
+                        await ApiEmployees.SetAbsenceStatusAsync(item.Id, AbsenceStatus.Approved);
                         // Remove is by reference; an item no longer in Pending is simply not
                         // removed, and the success alert still shows.
                         Pending.Remove(item);
@@ -98,7 +101,7 @@ namespace VALSANEX.CheckIn.ViewModels
 
                     if (confirmed)
                     {
-                        await Task.Delay(400);
+                        await ApiEmployees.SetAbsenceStatusAsync(item.Id, AbsenceStatus.Rejected);
                         // Approve and Reject both only remove the item from Pending; the item is
                         // never added to Completed here.
                         Pending.Remove(item);
@@ -139,9 +142,8 @@ namespace VALSANEX.CheckIn.ViewModels
             try
             {
                 InProgress = true;
-                await Task.Delay(400);
-                Pending.ResetWith(Items(AbsenceStatus.Pending));
-                Completed.ResetWith(Items(CurrentAbsenceStatus));
+                Pending.ResetWith(await ApiEmployees.AbsenceRequestsAsync(AbsenceStatus.Pending));
+                Completed.ResetWith(await ApiEmployees.AbsenceRequestsAsync(CurrentAbsenceStatus));
             }
             catch (Exception)
             {
@@ -157,8 +159,7 @@ namespace VALSANEX.CheckIn.ViewModels
             try
             {
                 InProgress = true;
-                await Task.Delay(400);
-                Completed.ResetWith(Items(CurrentAbsenceStatus));
+                Completed.ResetWith(await ApiEmployees.AbsenceRequestsAsync(CurrentAbsenceStatus));
             }
             catch (Exception)
             {
@@ -168,25 +169,5 @@ namespace VALSANEX.CheckIn.ViewModels
                 InProgress = false;
             }
         }
-
-        #region MOCK 
-
-        private List<Absence> Items(AbsenceStatus absenceStatus)
-        {
-            // Each call draws fresh random values, so reasons and hours differ on every call. Each
-            // offset is between 1 and 99 hours before now.
-            Random r = new Random();
-            Func<int> rand = () => r.Next(1, 100);
-
-            return new List<Absence>
-            {
-                new Absence { Status = absenceStatus, Reason = "I'm tired " + rand(), CreatedAt = DateTime.Now.AddHours(-rand()), StartAt =  DateTime.Now.AddHours(-rand()), EndAt = DateTime.Now.AddHours(-rand()) },
-                new Absence { Status = absenceStatus, Reason = "So mush stress " + rand(), CreatedAt = DateTime.Now.AddHours(-rand()), StartAt =  DateTime.Now.AddHours(-rand()), EndAt = DateTime.Now.AddHours(-rand()) },
-                new Absence { Status = absenceStatus, Reason = "Bite me " + rand(), CreatedAt = DateTime.Now.AddHours(-rand()), StartAt =  DateTime.Now.AddHours(-rand()), EndAt = DateTime.Now.AddHours(-rand()) },
-                new Absence { Status = absenceStatus, Reason = "I like you " + rand(), CreatedAt = DateTime.Now.AddHours(-rand()), StartAt =  DateTime.Now.AddHours(-rand()), EndAt = DateTime.Now.AddHours(-rand()) }
-            };
-        }
-
-        #endregion
     }
 }

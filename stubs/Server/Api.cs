@@ -28,6 +28,8 @@ public static class Api
         Route("POST", "journals/batch", Batch);
         Route("GET", "absences", Absences);
         Route("POST", "absences", NewAbsence);
+        Route("GET", "absences/requests", AbsenceRequests);
+        Route("PATCH", "absences/{id}", SetAbsenceStatus);
         Route("GET", "users", Users);
         Route("POST", "messages", NewMessage);
         Route("POST", "shift_change_petitions", NewPetition);
@@ -131,7 +133,7 @@ public static class Api
 
     static IResult Absences(Call c)
     {
-        var found = store.Absences.Where(a => a.Employee == c.Me.Code).Select(a => a.Record).ToList();
+        var found = store.Absences.Where(a => a.Employee == c.Me.Code).ToList();
         return c.Reply(200, found, $"{found.Count} absences");
     }
 
@@ -146,13 +148,32 @@ public static class Api
             : null;
         if (error != null) return c.Error(422, error);
         var (id, now) = (store.NextId(), DateTime.UtcNow);
-        var absence = new
+        var absence = new Absence
         {
-            id, absence_type = type, start_at = start.DateTime, end_at = end.DateTime, reason,
-            status = "Pending", comments = "", created_at = now, updated_at = now
+            Id = id, Employee = c.Me.Code, Type = type, StartAt = start.DateTime, EndAt = end.DateTime, Reason = reason,
+            CreatedAt = now, UpdatedAt = now
         };
-        store.Absences.Enqueue((c.Me.Code, absence));
+        store.Absences.Enqueue(absence);
         return c.Reply(201, absence, $"absence {id} {type} {Clock(start.DateTime)}..{Clock(end.DateTime)} \"{reason}\"");
+    }
+
+    static IResult AbsenceRequests(Call c)
+    {
+        var status = Pick(new[] { "Pending", "Approved", "Rejected" }, c.Query("status"));
+        if (status == null) return c.Error(422, "status must be Pending, Approved or Rejected.");
+        var found = store.Absences.Where(a => a.Status == status).ToList();
+        return c.Reply(200, found, $"{found.Count} {status} absence requests of all employees");
+    }
+
+    static IResult SetAbsenceStatus(Call c)
+    {
+        var id = c.Context.Request.RouteValues["id"]?.ToString();
+        var absence = store.Absences.FirstOrDefault(a => a.Id.ToString() == id);
+        var status = Pick(new[] { "Approved", "Rejected" }, Str(c.Body, "status"));
+        if (absence == null) return c.Error(404, $"No absence request has the id {id}.");
+        if (status == null) return c.Error(422, "status must be Approved or Rejected.");
+        (absence.Status, absence.UpdatedAt) = (status, DateTime.UtcNow);
+        return c.Reply(200, absence, $"absence {id} of {absence.Employee} {status}");
     }
 
     static IResult Users(Call c)

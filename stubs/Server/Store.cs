@@ -59,6 +59,21 @@ public class User
     [JsonPropertyName("employee_uid")] public string EmployeeId;
 }
 
+// An absence request; the employee's code comes from the token, or from the data file for the seeded ones.
+public class Absence
+{
+    [JsonPropertyName("id")] public int Id;
+    [JsonPropertyName("employee")] public string Employee;
+    [JsonPropertyName("absence_type")] public string Type;
+    [JsonPropertyName("start_at")] public DateTime StartAt;
+    [JsonPropertyName("end_at")] public DateTime EndAt;
+    [JsonPropertyName("reason")] public string Reason;
+    [JsonPropertyName("status")] public string Status = "Pending";
+    [JsonPropertyName("comments")] public string Comments = "";
+    [JsonPropertyName("created_at")] public DateTime CreatedAt;
+    [JsonPropertyName("updated_at")] public DateTime UpdatedAt;
+}
+
 public record Journal(string Employee, string Kind, string EventText, DateTimeOffset EventAt, double Latitude, double Longitude,
     string DeviceId, long EvidenceBytes, string Geofence, string Status = "Pending");
 
@@ -67,13 +82,20 @@ public class Store
 {
     [JsonPropertyName("employees")] public List<Employee> Employees = new();
     [JsonPropertyName("users")] public List<User> Users = new();
+    [JsonPropertyName("absences")] public ConcurrentQueue<Absence> Absences = new();
 
     public readonly ConcurrentQueue<Journal> Journals = new();
-    public readonly ConcurrentQueue<(string Employee, object Record)> Absences = new(), Messages = new(), Petitions = new(), Resets = new();
+    public readonly ConcurrentQueue<(string Employee, object Record)> Messages = new(), Petitions = new(), Resets = new();
     readonly ConcurrentDictionary<string, Employee> tokens = new();
     int lastId;
 
-    public static Store Load(string path) => JsonSerializer.Deserialize<Store>(File.ReadAllText(path), Http.Json);
+    // The data file, its absence requests numbered from 1.
+    public static Store Load(string path)
+    {
+        var store = JsonSerializer.Deserialize<Store>(File.ReadAllText(path), Http.Json);
+        foreach (var absence in store.Absences) absence.Id = store.NextId();
+        return store;
+    }
 
     public int NextId() => Interlocked.Increment(ref lastId);
 
