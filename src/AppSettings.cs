@@ -12,6 +12,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using Xamarin.Essentials;
 
 namespace VALSANEX.CheckIn
 {
@@ -44,8 +45,15 @@ namespace VALSANEX.CheckIn
 
         public string EmployeePassword
         {
-            get => LocalSettings.GetValueOrDefault(nameof(EmployeePassword), default(string));
-            set => LocalSettings.AddOrUpdateValue(nameof(EmployeePassword), value);
+            // Kept in the device's secure storage, not in the plain settings.
+            get => SecureStorage.GetAsync(nameof(EmployeePassword)).Result;
+            set
+            {
+                if (value == null)
+                    SecureStorage.Remove(nameof(EmployeePassword));
+                else
+                    SecureStorage.SetAsync(nameof(EmployeePassword), value).Wait();
+            }
         }
 
         public string EmployeeLanguage

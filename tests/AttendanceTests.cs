@@ -83,6 +83,17 @@ namespace Tests
                     Tap(phone, "Enviar");
                     Assert.Single(phone.Alerts, item => item.Contains("fuera de tus geocercas"));
                 }
+
+                // A position that cannot be had counts as outside every geofence.
+                Environment.SetEnvironmentVariable("CHECKIN_LATITUDE", "none");
+                using (var phone = SignedIn())
+                {
+                    Tap(phone, "Entrada");
+                    UntilAlert(phone, "Algo salió mal");
+                    phone.Run("answer ok");
+                    Tap(phone, "Enviar");
+                    UntilAlert(phone, "Estás fuera de tus geocercas.");
+                }
             }
             finally
             {

@@ -208,6 +208,7 @@ namespace Tests
         {
             var folder = NewDataFolder();
             SignedIn(folder).Dispose();
+            Assert.Null(CrossSettings.Current.GetValueOrDefault("EmployeePassword", null));
             CrossSettings.Current.AddOrUpdateValue("AccessToken", "expired");
 
             using (var phone = Start(folder, "== JournalsView"))

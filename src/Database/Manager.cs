@@ -1,5 +1,5 @@
-using System.Threading.Tasks;
 using Realms;
+using Xamarin.Forms;
 
 namespace VALSANEX.CheckIn.Database
 {
@@ -21,7 +21,7 @@ namespace VALSANEX.CheckIn.Database
         {
             var synchronize = DependencyContainer.Resolve<Synchronize>();
 
-            Task.Run(() => synchronize.StartAsync());
+            Device.BeginInvokeOnMainThread(async () => await synchronize.StartAsync());
         }
     }
 }

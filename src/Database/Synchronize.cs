@@ -8,6 +8,7 @@ namespace VALSANEX.CheckIn.Database
     using VALSANEX.CheckIn.Localization;
     using VALSANEX.CheckIn.Managers;
     using Xamarin.Essentials;
+    using Xamarin.Forms;
 
     public class Synchronize : IConnectivity
     {
@@ -40,7 +41,7 @@ namespace VALSANEX.CheckIn.Database
             synchronize = ConnectivityManager.IsAvailable;
             if (synchronize)
             {
-                Task.Run(() => StartAsync());
+                Device.BeginInvokeOnMainThread(async () => await StartAsync());
             }
         }
 

@@ -100,7 +100,7 @@ namespace VALSANEX.CheckIn.Managers
 
                 Settings.AccessToken = response.AuthToken;
 
-                var employee = await EmployeeAsync();
+                var employee = await EmployeeAsync(false);
 
                 var realm = Database.Manager.Instance;
 

@@ -80,6 +80,8 @@ namespace VALSANEX.CheckIn.Services
             if (SessionManager.IsSessionValid)
             {
                 await PopToRootAsync<MasterDetailViewModel>();
+                // The new master-detail page has no detail yet, so the remembered one is gone too.
+                CurrentDetailPage = null;
                 await PresentDetailAsync<JournalsViewModel>();
             }
             else

@@ -112,7 +112,7 @@ namespace VALSANEX.CheckIn.ViewModels
                         await NavigationService.InitializeAsync(false);
         
                     }
-                    catch (Exception) { }
+                    catch (Exception ex) { await AlertAsync(ex); }
                     finally { InProgress = false; }
                 })},
             };

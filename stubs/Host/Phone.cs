@@ -62,8 +62,12 @@ namespace Host
                 Environment.SetEnvironmentVariable("CHECKIN_DATA", dataFolder);
             }
 
-            // A restart: the old app's pending work ends with its loop.
+            // A restart: the old app's pending work ends with its loop. On a phone that is a new process;
+            // here the app's classes stay loaded, so the upload it left waiting no longer counts as running.
             current?.Stop();
+            typeof(VALSANEX.CheckIn.Database.Synchronize)
+                .GetField("inProcess", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, false);
 
             if (loop == null)
             {

@@ -37,13 +37,13 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
                 try
                 {
                     // The popup is closed before the delegate runs, so the callback starts after
-                    // the popup is gone. Exceptions from either step are swallowed.
+                    // the popup is gone. Exceptions from either step are shown.
                     await NavigationService.PopPopupAsync();
 
                     if (Delegate != null)
                         Delegate.Invoke(item);
                 }
-                catch (Exception) { }
+                catch (Exception ex) { await AlertAsync(ex); }
             });
         }
 

@@ -39,8 +39,9 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
                     await this.MainPage.DisplayAlert("Forgot password", "Code Sent to " + this.Email, "Accept");
                     await this.NavigationService.PopPopupAsync();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    await this.AlertAsync(ex);
                 }
             });
         }

@@ -370,7 +370,7 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
         {
             //Inside any geofence process...
             //Avoid roda geofences that may be located on the inverse area relative to the received Position
-            var result = Geofences.Any(i => PointInPolygon(Math.Abs(Longitude.Value), Math.Abs(Latitude.Value),
+            var result = Latitude.HasValue && Longitude.HasValue && Geofences.Any(i => PointInPolygon(Math.Abs(Longitude.Value), Math.Abs(Latitude.Value),
                 i.Coordinates.ToList()));
 
             if (result)

@@ -104,7 +104,7 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
             {
                 this.InProgress = true;
                 // Anything that is not a User, including null, throws here. The catch below
-                // swallows it, so the method returns quietly with InProgress false.
+                // shows it, and the method returns with InProgress false.
                 if (!(data is User))
                 {
                     throw new InvalidCastException(nameof(MessageViewModel));
@@ -115,13 +115,13 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
                 this.ReceiverId = int.Parse(user.Id);
 
                 // Awaited while InProgress is still true, so the busy state shows during the
-                // fetch. Any exception it raises is swallowed like the type check above.
+                // fetch. Any exception it raises is shown like the type check above.
                 var data_ = await this.SessionManager.EmployeeAsync(true);
                 this.Sender = data_.Name;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // ignored
+                await this.AlertAsync(ex);
             }
             finally
             {
