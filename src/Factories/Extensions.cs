@@ -11,15 +11,15 @@ namespace VALSANEX.CheckIn.Factories
             var target = Activator.CreateInstance<T>();
 
             var sourceProperties = source.GetType().GetTypeInfo().GetProperties();
-            var targetyProperties = target.GetType().GetTypeInfo().GetProperties();
+            var targetProperties = target.GetType().GetTypeInfo().GetProperties();
 
             foreach (var sourceProperty in sourceProperties)
             {
-                var targetyProperty = targetyProperties.FirstOrDefault(item => item.Name == sourceProperty.Name);
+                var targetProperty = targetProperties.FirstOrDefault(item => item.Name == sourceProperty.Name);
 
-                if (targetyProperty != null)
+                if (targetProperty != null)
                 {
-                    targetyProperty.SetValue(target, sourceProperty.GetValue(source));
+                    targetProperty.SetValue(target, sourceProperty.GetValue(source));
                 }
             }
 

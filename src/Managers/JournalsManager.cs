@@ -129,13 +129,13 @@ namespace VALSANEX.CheckIn.Managers
 
                 try
                 {
-                    var remaining = AppSettings.Attendance.CooldownTime;
+                    var cooldown = AppSettings.Attendance.CooldownTime;
 
                     var seconds = (now - AppSettings.LastEventAt.Value).TotalSeconds;
 
-                    if (seconds < remaining)
+                    if (seconds < cooldown)
                     {
-                        return (int)(remaining - seconds);
+                        return (int)(cooldown - seconds);
                     }
 
                     AppSettings.LastEventAt = null;
@@ -181,8 +181,8 @@ namespace VALSANEX.CheckIn.Managers
                     error = Localization.Manager.Get("NotFound");
                     break;
                 case (System.Net.HttpStatusCode)422:
-                    var response1 = await ex.GetResponseJsonAsync<Create.Response>();
-                    error = response1?.ErrorMessage ?? Localization.Manager.Get("ServerError");
+                    var response = await ex.GetResponseJsonAsync<Create.Response>();
+                    error = response?.ErrorMessage ?? Localization.Manager.Get("ServerError");
                     break;
             }
 

@@ -151,15 +151,15 @@ namespace VALSANEX.CheckIn.Managers
                 switch (ex.Call.HttpStatus)
                 {
                     case System.Net.HttpStatusCode.Unauthorized:
-                        var response1 = await ex.GetResponseJsonAsync<Api.Operations.Response>();
-                        error = response1?.ErrorMessage ?? Localization.Manager.Get("ServerError");
+                        var unauthorizedResponse = await ex.GetResponseJsonAsync<Api.Operations.Response>();
+                        error = unauthorizedResponse?.ErrorMessage ?? Localization.Manager.Get("ServerError");
                         break;
                     case System.Net.HttpStatusCode.NotFound:
                         error = Localization.Manager.Get("NotFound");
                         break;
                     case (System.Net.HttpStatusCode)422:
-                        var response2 = await ex.GetResponseJsonAsync<Api.Operations.Response>();
-                        error = response2?.ErrorMessage ?? Localization.Manager.Get("ServerError");
+                        var invalidResponse = await ex.GetResponseJsonAsync<Api.Operations.Response>();
+                        error = invalidResponse?.ErrorMessage ?? Localization.Manager.Get("ServerError");
                         break;
                 }
 

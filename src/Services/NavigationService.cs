@@ -248,13 +248,13 @@ namespace VALSANEX.CheckIn.Services
         [SuppressMessage("Microsoft.Design", "CA1004:GenericMethodsShouldProvideTypeParameter", Justification = "View name will always match View Model names")]
         public async Task PresentDetailAsync<TViewModel>()
         {
-            var viewModel = await InternalPresentDetailAsync(typeof(TViewModel));
+            var detail = await InternalPresentDetailAsync(typeof(TViewModel));
 
-            if (viewModel != null)
+            if (detail != null)
             {
-                if (viewModel.BindingContext is IViewModel viewmodel)
+                if (detail.BindingContext is IViewModel viewModel)
                 {
-                    await viewmodel.InitializeAsync(null);
+                    await viewModel.InitializeAsync(null);
                 }
             }
         }
@@ -262,13 +262,13 @@ namespace VALSANEX.CheckIn.Services
         [SuppressMessage("Microsoft.Design", "CA1004:GenericMethodsShouldProvideTypeParameter", Justification = "View name will always match View Model names")]
         public async Task PresentDetailAsync<TViewModel, TParameter>(TParameter parameter)
         {
-            var viewModel = await InternalPresentDetailAsync(typeof(TViewModel));
+            var detail = await InternalPresentDetailAsync(typeof(TViewModel));
 
-            if (viewModel != null)
+            if (detail != null)
             {
-                if (viewModel.BindingContext is IViewModel viewmodel)
+                if (detail.BindingContext is IViewModel viewModel)
                 {
-                    await viewmodel.InitializeAsync(parameter);
+                    await viewModel.InitializeAsync(parameter);
                 }
             }
         }

@@ -58,10 +58,10 @@ namespace VALSANEX.CheckIn.ViewModels
             this.ForgotPasswordCommand = new Command(async () => await this.NavigationService.PushPopupPageAsync<ForgotPasswordViewModel>());
             this.ServerConfigurationCommand = new Command(async () => await this.NavigationService.PushPopupPageAsync<ServerConfigurationViewModel>());
             this.ShowPasswordCommand = new Command(() => this.ShowPassord = !this.ShowPassord);
-            this.SubmitCommand = new Command(async () => await SignInAysnc());
+            this.SubmitCommand = new Command(async () => await SignInAsync());
         }
 
-        private async System.Threading.Tasks.Task SignInAysnc()
+        private async System.Threading.Tasks.Task SignInAsync()
         {
             // Only null or empty values are caught here; whitespace-only input still goes to
             // SignInAsync.

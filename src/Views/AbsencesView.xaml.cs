@@ -20,10 +20,9 @@ namespace VALSANEX.CheckIn.Views
         /// <summary>
         /// Loads the history rows: each one is the cell that CreateAbsenceTemplate builds.
         /// </summary>
-        private class u
+        private class AbsenceTemplate
         {
             public AbsencesView root;
-            public object[] parentValues;
 
             public object LoadDataTemplate() => root.CreateAbsenceTemplate().CreateContent();
         }
@@ -191,10 +190,7 @@ namespace VALSANEX.CheckIn.Views
             Grid.SetRow(historicList, 1);
             historicList.SetBinding(ListView.ItemsSourceProperty, "Items");
 
-            var absenceTemplateLoader = new u { root = this };
-            var absenceTemplate = new DataTemplate(absenceTemplateLoader.LoadDataTemplate);
-            absenceTemplateLoader.parentValues = new object[] { absenceTemplate, historicList, historicView, contentGrid, mainGrid, this };
-            historicList.ItemTemplate = absenceTemplate;
+            historicList.ItemTemplate = new DataTemplate(new AbsenceTemplate { root = this }.LoadDataTemplate);
 
             historicView.Content = historicList;
             contentGrid.Children.Add(historicView);

@@ -116,8 +116,8 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
 
                 // Awaited while InProgress is still true, so the busy state shows during the
                 // fetch. Any exception it raises is shown like the type check above.
-                var data_ = await this.SessionManager.EmployeeAsync(true);
-                this.Sender = data_.Name;
+                var employee = await this.SessionManager.EmployeeAsync(true);
+                this.Sender = employee.Name;
             }
             catch (Exception ex)
             {
