@@ -155,11 +155,9 @@ namespace VALSANEX.CheckIn
 
             set
             {
-                var temp = value == null
+                LocalSettings.AddOrUpdateValue(nameof(LastEventAt), value == null
                     ? default
-                    : value.Value.ToString(Timezone.Format);
-
-                LocalSettings.AddOrUpdateValue(nameof(LastEventAt), temp);
+                    : value.Value.ToString(Timezone.Format));
             }
         }
 

@@ -41,7 +41,7 @@ namespace VALSANEX.CheckIn.Localization
 
             DataFileResources = JsonConvert.DeserializeObject(ReadFromEmbeddedResource($"{LanguageCode}.json"));
 
-            if (!(DataFileResources == null))
+            if (DataFileResources != null)
             {
                 JContainerData = (JContainer)DataFileResources;
             }
@@ -86,7 +86,7 @@ namespace VALSANEX.CheckIn.Localization
             {
                 if (stream == null)
                 {
-                    throw new ArgumentException($"{"EmbeddedResource not found"}, {file}");
+                    throw new ArgumentException($"EmbeddedResource not found, {file}");
                 }
 
                 using (var reader = new System.IO.StreamReader(stream))

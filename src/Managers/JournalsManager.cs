@@ -180,7 +180,7 @@ namespace VALSANEX.CheckIn.Managers
                 case System.Net.HttpStatusCode.NotFound:
                     error = Localization.Manager.Get("NotFound");
                     break;
-                case (System.Net.HttpStatusCode)422:
+                case System.Net.HttpStatusCode.UnprocessableEntity:
                     var response = await ex.GetResponseJsonAsync<Create.Response>();
                     error = response?.ErrorMessage ?? Localization.Manager.Get("ServerError");
                     break;

@@ -63,11 +63,11 @@ namespace VALSANEX.CheckIn.Managers
                         {
                             await SignInAsync();
 
-                            return (await EmployeeAsync(false));
+                            return await EmployeeAsync(false);
                         }
                         break;
                     case System.Net.HttpStatusCode.NotFound:
-                    case (System.Net.HttpStatusCode)422:
+                    case System.Net.HttpStatusCode.UnprocessableEntity:
                         return new Models.Entities.Employee();
                     default:
                         throw ex;
@@ -157,7 +157,7 @@ namespace VALSANEX.CheckIn.Managers
                     case System.Net.HttpStatusCode.NotFound:
                         error = Localization.Manager.Get("NotFound");
                         break;
-                    case (System.Net.HttpStatusCode)422:
+                    case System.Net.HttpStatusCode.UnprocessableEntity:
                         var invalidResponse = await ex.GetResponseJsonAsync<Api.Operations.Response>();
                         error = invalidResponse?.ErrorMessage ?? Localization.Manager.Get("ServerError");
                         break;

@@ -276,7 +276,7 @@ namespace VALSANEX.CheckIn.Views
         {
             // Passing null as the service provider works only as long as TranslateExtension
             // ignores it; the result is cast straight to string.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
     }
 }

@@ -253,7 +253,7 @@ namespace VALSANEX.CheckIn.Views
         {
             // ProvideValue gets null for the service provider, which works only while
             // TranslateExtension reads nothing from it.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = text }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = text }.ProvideValue(null);
         }
 
         private static object GetResource(string key)

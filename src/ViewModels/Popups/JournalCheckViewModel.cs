@@ -163,8 +163,7 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
                 {
                     // Remembering a refusal here means later taps return at once without asking
                     // again.
-                    var proceed = await InsideAnyGeofences();
-                    proceedCheckOperation = proceed;
+                    proceedCheckOperation = await InsideAnyGeofences();
                 }
 
                 if (proceedCheckOperation != true)

@@ -105,12 +105,11 @@ namespace VALSANEX.CheckIn.ViewModels.Popups
                 this.InProgress = true;
                 // Anything that is not a User, including null, throws here. The catch below
                 // shows it, and the method returns with InProgress false.
-                if (!(data is User))
+                if (!(data is User user))
                 {
                     throw new InvalidCastException(nameof(MessageViewModel));
                 }
 
-                var user = (User)data;
                 this.Receiver = user.FullName;
                 this.ReceiverId = int.Parse(user.Id);
 
