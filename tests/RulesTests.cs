@@ -11,7 +11,7 @@ using Manager = VALSANEX.CheckIn.Localization.Manager;
 namespace Tests
 {
     /// <summary>
-    /// The rules the jobs rest on that need no screen.
+    /// The rules of the app that need no screen: translations, the check cooldown and geofences.
     /// </summary>
     public class RulesTests
     {
